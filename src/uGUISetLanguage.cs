@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Component with no members; adding it to an object has no effect.
+/// </summary>
+public class uGUISetLanguage : MonoBehaviour
+{
+}
