@@ -9,10 +9,9 @@ namespace RENNOTIA.Debugging
 
 		private void Awake ()
 		{
-			// Destroys this enabler's own object once the array has any entries; the listed
-			// objects are not touched.
+			// Destroys each listed object.
 			for (int i = 0; i < m_objects.Length; i++) {
-				Destroy (gameObject);
+				Destroy (m_objects[i]);
 			}
 		}
 	}

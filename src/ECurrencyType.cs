@@ -1,0 +1,8 @@
+/// <summary>
+/// The currency a cost is paid in.
+/// </summary>
+public enum ECurrencyType
+{
+    Coins,
+    Gems
+}
