@@ -162,14 +162,12 @@ namespace UnityEngine
 		{
 			protected override List<MemberInfo> GetSerializableMembers(Type objectType)
 			{
-				if (objectType.IsDefined(typeof(JsonObjectAttribute), true))
-					return base.GetSerializableMembers(objectType);
 				List<MemberInfo> members = new List<MemberInfo>();
 				for (Type type = objectType; type != null && type != typeof(Object); type = type.BaseType)
 				{
 					foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), true))
+						if (field.IsPublic ? !field.IsDefined(typeof(NonSerializedAttribute), false) : field.IsDefined(typeof(SerializeField), true))
 							members.Add(field);
 					}
 				}
@@ -179,8 +177,8 @@ namespace UnityEngine
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
 			{
 				JsonProperty property = base.CreateProperty(member, memberSerialization);
-				if (member is FieldInfo)
-					property.Readable = property.Writable = true;
+				property.Readable = property.Writable = true;
+				property.Ignored = false;
 				return property;
 			}
 		}
