@@ -46,7 +46,31 @@ namespace RENNOTIA.SceneManager
             base.OnShowStart();
             if (m_prepared)
             {
+                if (!m_keepResources)
+                {
+                    m_loadedResources.Clear();
+                }
+                for (int i = 0; i < m_resourcesToLoad.Length; i++)
+                {
+                    m_loadedResources[m_resourcesToLoad[i]] = Resources.LoadAll(m_resourcesToLoad[i]);
+                }
+                if (m_onFinishedLoading != null)
+                {
+                    m_onFinishedLoading.Invoke();
+                }
+                Reset();
             }
+        }
+
+        /// <summary>
+        /// Asks for the resources under each ID to be loaded when the screen next shows; earlier
+        /// resources are dropped unless keepResources is set.
+        /// </summary>
+        public void RequestResources(string[] resourceIDs, bool keepResources)
+        {
+            m_resourcesToLoad = resourceIDs;
+            m_keepResources = keepResources;
+            m_prepared = true;
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace RENNOTIA.SceneManager
 		}
 
 		[HideInInspector]
-		public void OnShowStart()
+		public virtual void OnShowStart()
 		{
 			// Keeps the canvas close to the UI camera.
 			m_canvas.planeDistance = 1;
@@ -73,7 +73,7 @@ namespace RENNOTIA.SceneManager
 		}
 
 		[HideInInspector]
-		public void OnHideComplete()
+		public virtual void OnHideComplete()
 		{
 			SetInteractable( false );
 
