@@ -168,8 +168,8 @@ namespace RENNOTIA.Social
             {
                 UnityEngine.Social.localUser.Authenticate( ( success ) =>
                 {
-                    // Written once the first attempt completes, whether or not it succeeded.
-                    if( !m_hasSignedIn )
+                    // Written only once an attempt succeeds.
+                    if( success && !m_hasSignedIn )
                     {
                         PlayerPrefs.SetInt( "RENNOTIA.GooglePlayGamesManager.HasSignedIn", 1 );
                         PlayerPrefs.Save();
@@ -180,7 +180,8 @@ namespace RENNOTIA.Social
                         PlayerPrefs.Save();
                     }
                     m_firstTimeAuthentication = false;
-                    // A failed attempt clears the flag in memory, but the stored value stays 1.
+                    // A failed attempt clears the flag in memory, but a stored 1 from an earlier
+                    // success stays.
                     m_hasSignedIn = success;
                     Debug.Log( "[GooglePlayGamesManager] SignIn success = " + success );
                 } );

@@ -208,9 +208,9 @@ namespace RENNOTIA.Social
 
                     Debug.Log("[GooglePlayManager] SignIn success = " + success);
 
-                    // Set whatever the outcome, so one failed first attempt still counts as having
-                    // signed in before.
-                    if (!m_hasSignedIn)
+                    // Set only on success, so a player who declined is not asked again at every
+                    // launch.
+                    if (success && !m_hasSignedIn)
                     {
                         PlayerPrefs.SetInt("RENNOTIA.GooglePlayManager.HasSignedIn", 1);
                         PlayerPrefs.Save();
