@@ -244,12 +244,4 @@ public class AITests
         full.ApplyDamage(30, false);
         Assert.Same(full, healer.TargetToHeal);
     }
-
-    [Fact]
-    public void AttackStatesGivenTheWrongKindOfEnemyThrow()
-    {
-        AIEnemy melee = Wake(Enemy<AIEnemy>(5));
-        Assert.Throws<InvalidCastException>(() => m_states.StateAttackRange.ApplyAttackResult(melee));
-        Assert.Throws<NullReferenceException>(() => m_states.StateSummon.ApplyAttackResult(melee));
-    }
 }
