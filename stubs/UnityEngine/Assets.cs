@@ -97,27 +97,12 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		private readonly byte[] m_bytes;
-
-		public TextAsset(string text)
+		internal TextAsset(string text)
 		{
-			m_bytes = System.Text.Encoding.UTF8.GetBytes(text);
+			this.text = text;
 		}
 
-		internal TextAsset(byte[] bytes)
-		{
-			m_bytes = bytes;
-		}
-
-		public string text
-		{
-			get { return System.Text.Encoding.UTF8.GetString(m_bytes); }
-		}
-
-		public byte[] bytes
-		{
-			get { return (byte[])m_bytes.Clone(); }
-		}
+		public string text { get; private set; }
 	}
 
 	/// <summary>Loads the files under Assets/Resources/ as text assets, found by path without extension.</summary>
@@ -150,7 +135,7 @@ namespace UnityEngine
 
 		private static Object Asset(string file)
 		{
-			return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
+			return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
 		}
 	}
 

@@ -65,11 +65,6 @@ namespace UnityEngine
 			return !(a == b);
 		}
 
-		public static implicit operator bool(Object obj)
-		{
-			return obj != null;
-		}
-
 		public override bool Equals(object other)
 		{
 			return ReferenceEquals(this, other);
@@ -78,11 +73,6 @@ namespace UnityEngine
 		public override int GetHashCode()
 		{
 			return base.GetHashCode();
-		}
-
-		public override string ToString()
-		{
-			return name + " (" + GetType().Name + ")";
 		}
 	}
 

@@ -30,7 +30,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get; set; } = true;
+		public static bool isDebugBuild { get { return true; } }
 
 		public static void Log(object message)
 		{
