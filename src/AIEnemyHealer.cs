@@ -18,7 +18,7 @@ public class AIEnemyHealer : AIEnemy
             AIEnemy target = null;
             foreach (AIEnemy enemy in GameManager.GetInstance().Enemies)
             {
-                if (enemy != this && !enemy.IsDead && enemy.CurrentHealth < enemy.MaxHealth
+                if (enemy != this && !enemy.IsDead && enemy.CurrentHealth > 0 && enemy.CurrentHealth < enemy.MaxHealth
                     && (target == null || enemy.CurrentHealth < target.CurrentHealth))
                 {
                     target = enemy;

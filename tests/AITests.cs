@@ -119,6 +119,7 @@ public class AITests
         Engine.SetField(healer, "m_healingFX", Prefab("HealFX"));
         AIEnemy a = Wake(Enemy<AIEnemy>(10));
         AIEnemy b = Wake(Enemy<AIEnemy>(10));
+        AIEnemy c = Wake(Enemy<AIEnemy>(10));
         a.ApplyDamage(15, false);
         b.ApplyDamage(3, false);
         Wake(healer);
@@ -144,6 +145,14 @@ public class AITests
         Run(0.25f);
         Assert.IsType<AIStateIdle>(healer.CurrentState);
         Assert.Equal(AIEnemy.ATTACK_STATE.IDLE, healer.AttackState);
+
+        // An ally killed between frames is not healed, though its own update has not yet marked it dead.
+        a.ApplyDamage(10, false);
+        Run(0.25f);
+        c.ApplyDamage(134, false);
+        Run(0.25f);
+        Assert.Equal(100, a.CurrentHealth);
+        Assert.Equal(-34, c.CurrentHealth);
     }
 
     [Fact]

@@ -178,18 +178,21 @@ public class DataTests
 	public void DebugObjectsAreDestroyed()
 	{
 		Engine.Clear();
+		// A scene root that wakes its children in order: the debug panel destroys itself first.
+		GameObject root = new GameObject("root");
+		root.SetActive(false);
 		GameObject debugOnly = new GameObject("debug");
+		debugOnly.transform.parent = root.transform;
 		debugOnly.AddComponent<Debug_DestroyInRelease>();
-		Assert.False(debugOnly.activeSelf);
-		Assert.True(debugOnly == null);
-
 		GameObject holder = new GameObject("enabler");
-		holder.SetActive(false);
+		holder.transform.parent = root.transform;
 		DebugObjectEnabler enabler = holder.AddComponent<DebugObjectEnabler>();
 		GameObject a = new GameObject("a"), b = new GameObject("b");
 		Engine.SetField(enabler, "m_objects", new[] { a, b });
-		holder.SetActive(true);
-		Assert.True(a == null && b == null);
+		root.SetActive(true);
+		Assert.False(debugOnly.activeSelf);
+		Assert.True(debugOnly == null);
+		Assert.True(a == null && b == null);   // the sibling after the destroyed panel woke too
 		Assert.False(holder == null);
 	}
 }

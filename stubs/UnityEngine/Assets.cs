@@ -123,11 +123,15 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>The assets of a folder, or the one asset that the path names.</summary>
 		public static Object[] LoadAll(string path)
 		{
 			string folder = Path.Combine(Root, path);
 			if (!Directory.Exists(folder))
-				return new Object[0];
+			{
+				Object asset = Load(path);
+				return asset != null ? new[] { asset } : new Object[0];
+			}
 			string[] files = Directory.GetFiles(folder, "*", SearchOption.AllDirectories);
 			Array.Sort(files, StringComparer.Ordinal);
 			return Array.ConvertAll(files, Asset);
@@ -139,8 +143,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Restores serialized fields (public, or [SerializeField]) with Json.NET; lists of an
-	/// abstract type take "$type" names.</summary>
+	/// <summary>Restores serialized fields (public, or [SerializeField]) with Json.NET, replacing the
+	/// lists and arrays the JSON holds; lists of an abstract type take "$type" names.</summary>
 	public static class JsonUtility
 	{
 		private class SerializedFieldsResolver : DefaultContractResolver
@@ -172,6 +176,7 @@ namespace UnityEngine
 		{
 			ContractResolver = new SerializedFieldsResolver(),
 			TypeNameHandling = TypeNameHandling.Auto,
+			ObjectCreationHandling = ObjectCreationHandling.Replace,
 		};
 
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)

@@ -30,7 +30,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
+		/// <summary>Set by the host: false runs a release build.</summary>
+		public static bool isDebugBuild { get; set; } = true;
 
 		public static void Log(object message)
 		{
