@@ -53,9 +53,9 @@ public class NewBehaviourScript : MonoBehaviour {
 
 			GameObject boneEditorHolder = new GameObject(gameObject.name + " (Bones Editor)");
 			boneEditorHolder.transform.parent = gameObject.transform;
-			// World position is set before the markers are added, while vertices are placed by
-			// local position under the holder.
-			boneEditorHolder.transform.position = Vector3.zero;
+			// The holder sits on this object, so markers placed by local position under it land on
+			// the mesh's vertices.
+			boneEditorHolder.transform.localPosition = Vector3.zero;
 
 			Vector3[] meshPos = mesh.vertices;
 
@@ -137,16 +137,28 @@ public class NewBehaviourScript : MonoBehaviour {
 
 		if(updateBones == true){
 			List<Transform> newBones = new List<Transform>();
+			// The new slot of each old one, since dropping null slots moves every later bone down.
+			int[] newIndices = new int[skinnedMesh.bones.Length];
 			
 			int s = 0;
 			for (s = 0; s < skinnedMesh.bones.Length; s ++){
 				if(skinnedMesh.bones[s] != null){
+					newIndices[s] = newBones.Count;
 					newBones.Add(skinnedMesh.bones[s]);
 				}
 			}
-			// Dropping null slots moves every later bone down by one, so boneIndex values that
-			// pointed past a removed slot now name a different bone.
 			skinnedMesh.bones = newBones.ToArray();
+
+			// Each vertex's boneIndex values follow their bones to the new slots.
+			Mesh mesh = skinnedMesh.sharedMesh;
+			BoneWeight[] weight = mesh.boneWeights;
+			for (int w = 0; w < weight.Length; w ++){
+				weight[w].boneIndex0 = newIndices[weight[w].boneIndex0];
+				weight[w].boneIndex1 = newIndices[weight[w].boneIndex1];
+				weight[w].boneIndex2 = newIndices[weight[w].boneIndex2];
+				weight[w].boneIndex3 = newIndices[weight[w].boneIndex3];
+			}
+			mesh.boneWeights = weight;
 
 
 			updateBones = false;
@@ -213,10 +225,9 @@ public class NewBehaviourScript : MonoBehaviour {
 			}else
 			if(lines[l] != System.String.Empty && lines[l] != " "){
 				string[] valName = lines[l].Split(':');
-				// Each saved line ends in ";" plus the "\r" that WriteLine leaves on Windows after
-				// splitting on '\n', so two characters are cut. For "weight0:0.5;\r" the value
-				// becomes "0.5".
-				valName[1] = valName[1].Remove(valName[1].Length-2, 2);
+				// Each saved line ends in ";", plus the "\r" that WriteLine leaves on Windows after
+				// splitting on '\n'; both are cut. For "weight0:0.5;\r" the value becomes "0.5".
+				valName[1] = valName[1].TrimEnd('\r', ';');
 				if(lines[l].Contains("boneIndex0")){
 					int b0 = int.Parse(valName[1]);
 					newWeights.boneIndex0 = b0;

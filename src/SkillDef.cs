@@ -162,8 +162,7 @@ public class SkillDef : BaseScriptableObject
         if (level == 0)
             return m_cost;
         
-        // An empty, non-null list throws here when level is 1 or more.
-        if (m_upgrades != null)
+        if (m_upgrades != null && m_upgrades.Count > 0)
         {
             // check if the skill is already at max level, return cost anyway
             if ((level-1) < m_upgrades.Count)
@@ -192,7 +191,7 @@ public class SkillDef : BaseScriptableObject
             return m_value;
         }
 
-        if (m_upgrades != null)
+        if (m_upgrades != null && m_upgrades.Count > 0)
         {   
             // check if the skill is already at max level, return value anyway
             if ((level-2) < m_upgrades.Count)

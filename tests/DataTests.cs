@@ -87,6 +87,8 @@ public class DataTests
 		Assert.False(single.IsMaxValue(1));
 		Assert.True(single.IsMaxValue(2));
 		Assert.Equal(1, single.MaxLevel);
+		SkillDef none = Load<SkillDef>("""{"m_value":5,"m_cost":10,"m_upgrades":[]}""");
+		Assert.Equal((10, 0f), (none.GetCost(1), none.GetValue(2)));
 
 		SkillSpellDef spell = Load<SkillSpellDef>("""
 			{"m_id":"fireball","m_value":3,"m_cooldown":4,"m_manaCost":25,"m_slotSpriteName":"slot_fire"}
@@ -160,6 +162,7 @@ public class DataTests
 			Assert.Equal(new[] { "Bone:0 = Hip;", "Bone:2 = Leg;" }, File.ReadAllLines("Assets/Resources/bones.txt"));
 			Assert.Contains("Bone 0 = 2", log.ToString());
 			Assert.Equal(new[] { "Hip", "Leg" }, renderer.bones.Select(b => b.name));
+			Assert.Equal((1, 0), (mesh.boneWeights[0].boneIndex0, mesh.boneWeights[0].boneIndex1));
 
 			editor.deleteAllBoneWeights = true;
 			Engine.Frame(0.02f);

@@ -122,6 +122,13 @@ public class GooglePlayTests
 		m.SaveCloudSave("a", "4");
 		Launch(manager).SaveCloudSave("d", "5");
 		Assert.Equal(new[] { "4", "2", "3", null }, new[] { Cloud("a"), Cloud("b"), Cloud("c"), Cloud("d") });
+
+		// Saved again while its commit is still on its way: the newer data follows it.
+		PlayGamesService.CommitsWait = true;
+		m.SaveCloudSave("a", "6");
+		m.SaveCloudSave("a", "7");
+		PlayGamesService.AnswerCommits();
+		Assert.Equal("7", Cloud("a"));
 	}
 
 	[Theory, MemberData(nameof(Managers))]
@@ -134,6 +141,8 @@ public class GooglePlayTests
 		m.SignIn();
 		m.SaveCloudSave("a", "1");
 		Assert.Equal("1", Load(m, "a"));
+		m.SaveCloudSave("b", "Zoë");
+		Assert.Equal("Zoë", Load(m, "b"));
 		Assert.Null(Load(m, "never saved"));
 		Assert.Null(Load(Launch(manager), "a"));
 	}

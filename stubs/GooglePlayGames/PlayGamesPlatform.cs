@@ -27,6 +27,18 @@ namespace GooglePlayGames
 		internal static readonly Dictionary<string, byte[]> s_files = new Dictionary<string, byte[]>();
 		internal static readonly Dictionary<string, byte[]> s_otherVersions = new Dictionary<string, byte[]>();
 		internal static readonly Dictionary<string, PlayGamesAchievement> s_achievements = new Dictionary<string, PlayGamesAchievement>();
+		internal static readonly Queue<Action> s_waitingCommits = new Queue<Action>();
+
+		/// <summary>While the host sets it, commits wait for AnswerCommits, as on a slow network.</summary>
+		public static bool CommitsWait;
+
+		/// <summary>Stops holding commits and carries out the waiting ones in turn.</summary>
+		public static void AnswerCommits()
+		{
+			CommitsWait = false;
+			while (s_waitingCommits.Count > 0)
+				s_waitingCommits.Dequeue()();
+		}
 
 		public static bool AchievementsUIShown { get; internal set; }
 
@@ -52,6 +64,8 @@ namespace GooglePlayGames
 		public static void Reset()
 		{
 			SignInSucceeds = false;
+			CommitsWait = false;
+			s_waitingCommits.Clear();
 			s_files.Clear();
 			s_otherVersions.Clear();
 			s_achievements.Clear();

@@ -115,10 +115,18 @@ namespace GooglePlayGames
 
 		public void CommitUpdate(ISavedGameMetadata metadata, SavedGameMetadataUpdate updateForMetadata, byte[] updatedBinaryData, Action<SavedGameRequestStatus, ISavedGameMetadata> completedCallback)
 		{
-			SavedGameRequestStatus status = Status();
-			if (status == SavedGameRequestStatus.Success)
-				PlayGamesService.s_files[metadata.Filename] = (byte[])updatedBinaryData.Clone();
-			completedCallback(status, metadata);
+			byte[] data = (byte[])updatedBinaryData.Clone();
+			Action commit = () =>
+			{
+				SavedGameRequestStatus status = Status();
+				if (status == SavedGameRequestStatus.Success)
+					PlayGamesService.s_files[metadata.Filename] = data;
+				completedCallback(status, metadata);
+			};
+			if (PlayGamesService.CommitsWait)
+				PlayGamesService.s_waitingCommits.Enqueue(commit);
+			else
+				commit();
 		}
 
 		public void Delete(ISavedGameMetadata metadata)

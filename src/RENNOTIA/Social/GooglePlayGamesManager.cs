@@ -73,6 +73,11 @@ namespace RENNOTIA.Social
         /// The queue entry currently being written, or null when nothing is waiting.
         /// </summary>
         private CloudSave m_cloudDataToSave = null;
+        /// <summary>
+        /// The data of the write in flight as it was encoded; its entry is done only if it still
+        /// holds that data when the write is confirmed.
+        /// </summary>
+        private string m_gameDataBeingSaved = null;
 
         private Action<string> m_onCloudSaveLoaded = null;
 
@@ -399,9 +404,8 @@ namespace RENNOTIA.Social
             Debug.Log( "[GooglePlayGamesManager] OnSavedGameOpenedForSave status = " + status );
             if( status == SavedGameRequestStatus.Success )
             {
-                // Saves are encoded as ASCII, so non-ASCII characters are stored as '?' and are
-                // not returned unchanged by a load.
-                byte[] dataToSave = Encoding.ASCII.GetBytes( m_cloudDataToSave.GameData );
+                m_gameDataBeingSaved = m_cloudDataToSave.GameData;
+                byte[] dataToSave = Encoding.UTF8.GetBytes( m_gameDataBeingSaved );
 
                 // An empty metadata update keeps the existing description and cover image.
                 SavedGameMetadataUpdate updateForMetadata = new SavedGameMetadataUpdate.Builder().Build();
@@ -433,7 +437,8 @@ namespace RENNOTIA.Social
             Debug.Log( "[GooglePlayGamesManager] OnSavedGameDataWritten status = " + status );
             if( status == SavedGameRequestStatus.Success )
             {
-                m_cloudDataToSave.IsDoneSaving = true;
+                // A file saved again while its write was running stays unsaved and is written again.
+                m_cloudDataToSave.IsDoneSaving = ( m_cloudDataToSave.GameData == m_gameDataBeingSaved );
                 m_cloudDataToSave = PickNextCloudSave();
                 if( m_cloudDataToSave != null )
                 {
@@ -486,7 +491,7 @@ namespace RENNOTIA.Social
                     // An empty file is reported as null, the same as a failure.
                     if( data.Length > 0 )
                     {
-                        cloudSaveData = Encoding.ASCII.GetString( data );
+                        cloudSaveData = Encoding.UTF8.GetString( data );
                     }
                     m_onCloudSaveLoaded( cloudSaveData );
                 }
@@ -511,8 +516,8 @@ namespace RENNOTIA.Social
             SavedGameMetadataUpdate updateForMetadata = new SavedGameMetadataUpdate.Builder().Build();
             if( m_resolveCloudSaveConflict != null )
             {
-                string originalStr = Encoding.ASCII.GetString( originalData );
-                string unmergedStr = Encoding.ASCII.GetString( unmergedData );
+                string originalStr = Encoding.UTF8.GetString( originalData );
+                string unmergedStr = Encoding.UTF8.GetString( unmergedData );
                 var conflictResolution = m_resolveCloudSaveConflict( originalStr, unmergedStr );
                 if( conflictResolution == GooglePlayGamesManager.ECloudSaveConflictResolution.UseOriginalData )
                 {

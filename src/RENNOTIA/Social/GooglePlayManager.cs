@@ -26,7 +26,7 @@ namespace RENNOTIA.Social
         }
 
         /// <summary>
-        /// Called with both conflicting saves decoded as ASCII; the returned value picks which one
+        /// Called with both conflicting saves decoded as UTF-8; the returned value picks which one
         /// the service keeps.
         /// </summary>
         public delegate ECloudSaveConflictResolution ResolveCloudSaveConflict(string originalData, string unmergedData);
@@ -87,6 +87,11 @@ namespace RENNOTIA.Social
         /// write.
         /// </summary>
         private CloudSave m_cloudDataToSave;
+        /// <summary>
+        /// The data of the write in flight as it was encoded; its entry is done only if it still
+        /// holds that data when the commit is confirmed.
+        /// </summary>
+        private string m_gameDataBeingSaved;
         private Action<string> m_onCloudSaveLoaded;
         /// <summary>
         /// Shared by loads and saves, so a load started during a save chain replaces the save's
@@ -553,9 +558,8 @@ namespace RENNOTIA.Social
 
             if (status == SavedGameRequestStatus.Success)
             {
-                // ASCII encoding turns each character outside 0 to 127 into a question mark, so
-                // such text does not survive the round trip.
-                var savedGameData = System.Text.Encoding.ASCII.GetBytes(m_cloudDataToSave.GameData);
+                m_gameDataBeingSaved = m_cloudDataToSave.GameData;
+                var savedGameData = System.Text.Encoding.UTF8.GetBytes(m_gameDataBeingSaved);
 
                 var updatedMetadata =
                     (new SavedGameMetadataUpdate.Builder ())
@@ -587,9 +591,9 @@ namespace RENNOTIA.Social
 
             if (status == SavedGameRequestStatus.Success)
             {
-                // Marked done only after the commit succeeds, so an entry changed meanwhile is
-                // reset to false and written again.
-                m_cloudDataToSave.IsDoneSaving = true;
+                // Marked done only after the commit succeeds, and only if the entry was not changed
+                // meanwhile; a changed entry stays not done and is written again.
+                m_cloudDataToSave.IsDoneSaving = m_cloudDataToSave.GameData == m_gameDataBeingSaved;
 
                 // Keeps writing queued files one at a time until none are left pending.
                 m_cloudDataToSave = PickNextCloudSave();
@@ -642,7 +646,7 @@ namespace RENNOTIA.Social
                     // rather than an empty string.
                     if (data.Length > 0)
                     {
-                        loadedData = System.Text.Encoding.ASCII.GetString(data);
+                        loadedData = System.Text.Encoding.UTF8.GetString(data);
                     }
 
                     m_onCloudSaveLoaded.Invoke(loadedData);
@@ -672,8 +676,8 @@ namespace RENNOTIA.Social
             if (m_resolveCloudSaveConflict != null)
             {
 
-                var originalDataString = System.Text.Encoding.ASCII.GetString(originalData);
-                var unmergedDataString = System.Text.Encoding.ASCII.GetString(unmergedData);
+                var originalDataString = System.Text.Encoding.UTF8.GetString(originalData);
+                var unmergedDataString = System.Text.Encoding.UTF8.GetString(unmergedData);
 
                 ECloudSaveConflictResolution resolution = m_resolveCloudSaveConflict.Invoke(originalDataString, unmergedDataString);
 
