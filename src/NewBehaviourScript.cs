@@ -91,8 +91,8 @@ public class NewBehaviourScript : MonoBehaviour {
 
 
 		if(writeReport == true){
-			WriteString();
-			WriteString2();
+			WriteBoneWeightsReport();
+			WriteBonesReport();
 			writeReport = false;
 		}
 
@@ -140,8 +140,7 @@ public class NewBehaviourScript : MonoBehaviour {
 			// The new slot of each old one, since dropping null slots moves every later bone down.
 			int[] newIndices = new int[skinnedMesh.bones.Length];
 			
-			int s = 0;
-			for (s = 0; s < skinnedMesh.bones.Length; s ++){
+			for (int s = 0; s < skinnedMesh.bones.Length; s ++){
 				if(skinnedMesh.bones[s] != null){
 					newIndices[s] = newBones.Count;
 					newBones.Add(skinnedMesh.bones[s]);
@@ -166,7 +165,7 @@ public class NewBehaviourScript : MonoBehaviour {
 	
 	}
 
-	void WriteString()
+	void WriteBoneWeightsReport()
 	{
 		string path = "Assets/Resources/boneweights.txt";
 		
@@ -188,13 +187,12 @@ public class NewBehaviourScript : MonoBehaviour {
 		writer.Close();
 	}
 
-	void WriteString2(){
+	void WriteBonesReport(){
 		string path = "Assets/Resources/bones.txt";
 
 		StreamWriter writer = new StreamWriter(path, false);
 		
-		int c = 0;
-		for (c = 0; c < skinnedMesh.bones.Length; c ++){
+		for (int c = 0; c < skinnedMesh.bones.Length; c ++){
 			if(skinnedMesh.bones[c] != null){
 				// The written index is the slot in the bones array, so null slots leave gaps in
 				// the numbering.
@@ -205,11 +203,11 @@ public class NewBehaviourScript : MonoBehaviour {
 	}
 
 
-	void ReadString()
+	void ReadBoneWeightsReport()
 	{
 		TextAsset asset = (TextAsset)Resources.Load("boneweights");
 		// Resources.Load finds the file as "boneweights" without its extension, in the same folder
-		// WriteString uses.
+		// WriteBoneWeightsReport uses.
 		string[] lines = asset.text.Split('\n');
 
 
@@ -229,39 +227,32 @@ public class NewBehaviourScript : MonoBehaviour {
 				// splitting on '\n'; both are cut. For "weight0:0.5;\r" the value becomes "0.5".
 				valName[1] = valName[1].TrimEnd('\r', ';');
 				if(lines[l].Contains("boneIndex0")){
-					int b0 = int.Parse(valName[1]);
-					newWeights.boneIndex0 = b0;
+					newWeights.boneIndex0 = int.Parse(valName[1]);
 				}else
 				if(lines[l].Contains("boneIndex1")){
-					int b1 = int.Parse(valName[1]);
-					newWeights.boneIndex1 = b1;
+					newWeights.boneIndex1 = int.Parse(valName[1]);
 				}else
 				if(lines[l].Contains("boneIndex2")){
-					int b2 = int.Parse(valName[1]);
-					newWeights.boneIndex2 = b2;
+					newWeights.boneIndex2 = int.Parse(valName[1]);
 				}else
 				if(lines[l].Contains("boneIndex3")){
-					int b3 = int.Parse(valName[1]);
-					newWeights.boneIndex3 = b3;
+					newWeights.boneIndex3 = int.Parse(valName[1]);
 				}else
 				if(lines[l].Contains("weight0")){
-					float w0 = float.Parse(valName[1]);
-					newWeights.weight0 = w0;
+					newWeights.weight0 = float.Parse(valName[1]);
 				}else
 				if(lines[l].Contains("weight1")){
-					float w1 = float.Parse(valName[1]);
-					newWeights.weight1 = w1;
+					newWeights.weight1 = float.Parse(valName[1]);
 				}else
 				if(lines[l].Contains("weight2")){
-					float w2 = float.Parse(valName[1]);
-					newWeights.weight2 = w2;
+					newWeights.weight2 = float.Parse(valName[1]);
 				}else
 				if(lines[l].Contains("weight3")){
-					float w3 = float.Parse(valName[1]);
-					newWeights.weight3 = w3;
+					newWeights.weight3 = float.Parse(valName[1]);
 
 					// A weight is stored only once its weight3 line is read, so the order written
-					// by WriteString must be kept; a record cut short before weight3 is dropped.
+					// by WriteBoneWeightsReport must be kept; a record cut short before weight3 is
+					// dropped.
 					weights.Add(newWeights);
 				}
 			}
