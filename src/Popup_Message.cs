@@ -46,10 +46,10 @@ public class Popup_Message : UIScreen
 			m_message.text = Message;
 		if(SingleButton) {
 			if(m_negativeButton != null)
-				m_negativeButton.gameObject.SetActive(false);
+				m_negativeButton.SetActive(false);
 		} else {
 			if(m_negativeButton != null)
-				m_negativeButton.gameObject.SetActive(true);
+				m_negativeButton.SetActive(true);
 		}
 		// Map input stays off until OnHideComplete turns it back on.
 		GameScene_WorldMap.SetMapInputEnabled (false);
@@ -61,24 +61,21 @@ public class Popup_Message : UIScreen
 
 		// Callbacks are copied and the statics cleared before either runs, so a callback that sets
 		// up and opens another popup keeps its new callbacks and SingleButton.
-		var a = OnClickPositive;
-		var b = OnClickNegative;
+		var onPositive = OnClickPositive;
+		var onNegative = OnClickNegative;
 
 		OnClickPositive = null;
 		OnClickNegative = null;
 		SingleButton = false;
 
-		if(m_positiveButtonPressed && a != null)
+		if(m_positiveButtonPressed && onPositive != null)
 		{
-			a();
+			onPositive();
 		}
-		else if(m_negativeButtonPressed && b != null)
+		else if(m_negativeButtonPressed && onNegative != null)
 		{
-			b();
+			onNegative();
 		}
-
-		a = null;
-		b = null;
 
 		m_positiveButtonPressed = false;
 		m_negativeButtonPressed = false;
