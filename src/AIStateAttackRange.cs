@@ -21,7 +21,7 @@ public class AIStateAttackRange : AIStateAttack {
 		// InvalidCastException.
 		AIEnemyRange enemyRange = (AIEnemyRange)enemy;
 		
-		Vector3 position = enemyRange.ProjectileOrigin.transform.position;
+		Vector3 position = enemyRange.ProjectileOrigin.position;
         Transform projectileTransform = ProjectilesManager.Instance.CreateProjectile(enemyRange.ProjectilePrefab);
         projectileTransform.position = position;
 		// Faces the projectile toward negative x, the same way enemies walk.

@@ -26,7 +26,7 @@ public class AIStateHeal : AIStateAttack
 		{
 			// If the target is dead or has no target, the healer drops back to idle and stops
 			// healing.
-			if(healer.TargetToHeal.CurrentHealth<=0)
+			if(targetToHeal.CurrentHealth<=0)
 			{		
 				enemy.SetState(AIStatesContainer.GetInstance().StateIdle);
 				enemy.AttackState = AIEnemy.ATTACK_STATE.IDLE;

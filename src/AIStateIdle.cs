@@ -7,7 +7,7 @@ public class AIStateIdle : AIState {
 
     public AIStateIdle()
     {
-        m_state = AIState.State.Idle;
+        m_state = State.Idle;
     }
 
 	override public void Update (AIEnemy enemy)

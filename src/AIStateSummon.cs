@@ -27,7 +27,7 @@ public class AIStateSummon : AIStateAttack {
 		Transform enemyTransform = PoolBoss.SpawnInPool (
 			summon.SummonUnit.transform, position, new Quaternion ());
 		// Turns the summoned unit to face negative x, the direction it walks.
-		enemyTransform.transform.LookAt (enemyTransform.position+Vector3.left);
+		enemyTransform.LookAt (enemyTransform.position+Vector3.left);
 		
 		
 		// The GameManager is told about every summoned unit, so it tracks it like any other enemy.

@@ -40,7 +40,7 @@ namespace RENNOTIA.SceneManager
 		{
 			base.Start();
 
-			SetCamera( RENNOTIA.SceneManager.SGSceneManager.UICamera );
+			SetCamera( SGSceneManager.UICamera );
 		}
 
 		[HideInInspector]

@@ -115,9 +115,9 @@ namespace RENNOTIA.Social
 
             // Defaults to 0, so a player who never signed in is not signed in automatically after
             // the first attempt.
-            m_hasSignedIn = ( ( PlayerPrefs.GetInt( "RENNOTIA.GooglePlayGamesManager.HasSignedIn", 0 ) == 1 ) ? ( true ) : ( false ) );
+            m_hasSignedIn = PlayerPrefs.GetInt( "RENNOTIA.GooglePlayGamesManager.HasSignedIn", 0 ) == 1;
             // Defaults to 1, so a missing key counts as a first launch.
-            m_firstTimeAuthentication = ( ( PlayerPrefs.GetInt( "RENNOTIA.GooglePlayGamesManager.FirstTimeAuthentication", 1 ) == 1 ) ? ( true ) : ( false ) );
+            m_firstTimeAuthentication = PlayerPrefs.GetInt( "RENNOTIA.GooglePlayGamesManager.FirstTimeAuthentication", 1 ) == 1;
         }
 
         void Start()
@@ -519,7 +519,7 @@ namespace RENNOTIA.Social
                 string originalStr = Encoding.UTF8.GetString( originalData );
                 string unmergedStr = Encoding.UTF8.GetString( unmergedData );
                 var conflictResolution = m_resolveCloudSaveConflict( originalStr, unmergedStr );
-                if( conflictResolution == GooglePlayGamesManager.ECloudSaveConflictResolution.UseOriginalData )
+                if( conflictResolution == ECloudSaveConflictResolution.UseOriginalData )
                 {
                     resolver.ResolveConflict( original, updateForMetadata, originalData );
                 }
