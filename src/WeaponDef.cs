@@ -109,13 +109,9 @@ public class WeaponDef : BaseScriptableObject
             {
                 if (m_effects[i].EffectType == effectType)
                 {
-
-                    if (m_effects[i] is EffectAttributeDef)
-                    {
-                        EffectAttributeDef def = m_effects[i] as EffectAttributeDef;
-                        if (def != null)
-                            return def.Value;
-                    }
+                    EffectAttributeDef def = m_effects[i] as EffectAttributeDef;
+                    if (def != null)
+                        return def.Value;
                 }
             }
 
@@ -192,13 +188,9 @@ public class WeaponDef : BaseScriptableObject
         {
             if (m_effects[i].EffectType == effectType)
             {
-
-                if (m_effects[i] is EffectAttributeDef)
-                {
-                    EffectAttributeDef def = m_effects[i] as EffectAttributeDef;
-                    if (def != null)
-                        return def.Value;
-                }
+                EffectAttributeDef def = m_effects[i] as EffectAttributeDef;
+                if (def != null)
+                    return def.Value;
             }
         }
 

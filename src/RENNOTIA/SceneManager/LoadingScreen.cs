@@ -38,7 +38,7 @@ namespace RENNOTIA.SceneManager
         private bool m_loading;
         //==================
 
-        static private Dictionary<String, UnityEngine.Object[]> m_loadedResources = new Dictionary<String, UnityEngine.Object[]>();
+        static private Dictionary<String, UnityEngine.Object[]> s_loadedResources = new Dictionary<String, UnityEngine.Object[]>();
 
         [HideInInspector]
         public override void OnShowStart()
@@ -48,11 +48,11 @@ namespace RENNOTIA.SceneManager
             {
                 if (!m_keepResources)
                 {
-                    m_loadedResources.Clear();
+                    s_loadedResources.Clear();
                 }
                 for (int i = 0; i < m_resourcesToLoad.Length; i++)
                 {
-                    m_loadedResources[m_resourcesToLoad[i]] = Resources.LoadAll(m_resourcesToLoad[i]);
+                    s_loadedResources[m_resourcesToLoad[i]] = Resources.LoadAll(m_resourcesToLoad[i]);
                 }
                 if (m_onFinishedLoading != null)
                 {
@@ -101,7 +101,7 @@ namespace RENNOTIA.SceneManager
             }
             UnityEngine.Object[] res = null;
             // Returns null both for unknown keys and keys stored with a null array.
-            bool found = m_loadedResources.TryGetValue(resourceID, out res);
+            bool found = s_loadedResources.TryGetValue(resourceID, out res);
             if (found)
             {
                 return res;
