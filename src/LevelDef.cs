@@ -128,7 +128,7 @@ public class LevelDef : ScriptableObject
 	/// Gets the scene ID
 	/// </summary>
 	/// <value>
-	/// The scene I.
+	/// The scene ID.
 	/// </value>
 	public string SceneID
 	{

@@ -561,9 +561,7 @@ namespace RENNOTIA.Social
                 m_gameDataBeingSaved = m_cloudDataToSave.GameData;
                 var savedGameData = System.Text.Encoding.UTF8.GetBytes(m_gameDataBeingSaved);
 
-                var updatedMetadata =
-                    (new SavedGameMetadataUpdate.Builder ())
-                        .Build();
+                var updatedMetadata = new SavedGameMetadataUpdate.Builder().Build();
 
                 PlayGamesPlatform.Instance.SavedGame.CommitUpdate(game, updatedMetadata, savedGameData, OnSavedGameDataWritten);
             }
